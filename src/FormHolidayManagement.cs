@@ -79,7 +79,7 @@ namespace AgileTimeTrackingCore
                     res = await RestClient.GetHolidaysAsync((int)nudYear.Value);
                 }
 
-                if (res.Result == Shared.Communication.ApiResultCodes.NoError)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
@@ -138,7 +138,7 @@ namespace AgileTimeTrackingCore
                             rest = await RestClient.AddHolidayAsync(form.Holiday);
                         }
 
-                        if (rest.Result == Shared.Communication.ApiResultCodes.NoError)
+                        if (rest.Result == RestClient.CommunicationResultEnum.OK)
                         {
                             formMain.HandleCommunicationResult(rest.Result);
 
@@ -178,7 +178,7 @@ namespace AgileTimeTrackingCore
                     rest = await RestClient.RevokeLeaveAsync(((PublicHoliday)lstHolidays.SelectedItem).Id);
                 }
 
-                if (rest.Result == Shared.Communication.ApiResultCodes.NoError)
+                if (rest.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(rest.Result);
 
@@ -255,7 +255,7 @@ namespace AgileTimeTrackingCore
                         rest = await RestClient.CopyHolidayAsync((int)nudYear.Value, (int)form.nudTargetYear.Value);
                     }
 
-                    if (rest.Result == Shared.Communication.ApiResultCodes.NoError)
+                    if (rest.Result == RestClient.CommunicationResultEnum.OK)
                     {
                         formMain.HandleCommunicationResult(rest.Result);
 
@@ -292,7 +292,7 @@ namespace AgileTimeTrackingCore
                         rest = await RestClient.CopySelectedHolidayAsync((int)form.nudTargetYear.Value, lstHolidays.SelectedItems.Cast<PublicHoliday>().ToList());
                     }
 
-                    if (rest.Result == Shared.Communication.ApiResultCodes.NoError)
+                    if (rest.Result == RestClient.CommunicationResultEnum.OK)
                     {
                         formMain.HandleCommunicationResult(rest.Result);
 

@@ -163,7 +163,7 @@ namespace AgileTimeTrackingCore
                                 await RestClient.RejectLeaveAsync(rowIdsToProcess.ToArray());
                     }
                     // On failure the rows are left unchanged and the error is reported.
-                    if (apiResult.Result == Shared.CommunicationResult.Success)
+                    if (apiResult.Result == RestClient.CommunicationResultEnum.OK)
                     {
                         // Records is indexed by grid row position. This relies on the grid rows
                         // being bound to Records in the same order and count.
@@ -291,7 +291,7 @@ namespace AgileTimeTrackingCore
                     return;
                 }
             }
-            if (result.Result == Shared.CommunicationResult.Success)
+            if (result.Result == RestClient.CommunicationResultEnum.OK)
             {
                 // The success result is passed on to the main form before the row is marked
                 // Revoked.
@@ -329,7 +329,7 @@ namespace AgileTimeTrackingCore
                         return;
                     }
                 }
-                if (result.Result == Shared.CommunicationResult.Success)
+                if (result.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     mParentForm.HandleCommunicationResult(result.Result);
                     leaveTask.Status = (byte)ApprovalStatus.Withdrawn;
@@ -363,7 +363,7 @@ namespace AgileTimeTrackingCore
                     await RestClient.ApproveLeaveAsync([leave.Id]) :
                         await RestClient.RejectLeaveAsync([leave.Id]);
                 }
-                if (result.Result == Shared.CommunicationResult.Success)
+                if (result.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     mParentForm.HandleCommunicationResult(result.Result);
                     leave.ApprovedBy = CURRENT_USER; //indicate as approver

@@ -36,7 +36,7 @@ public partial class FormProjectManagement : Form
                 result = await RestClient.GetProjectExtendedListAsync(chkEnabled.Checked);
             }
 
-            if (result.Result != RestClient.CommunicationResult.Success)
+            if (result.Result != RestClient.CommunicationResultEnum.OK)
             {
                 SharedCode.HandleError(formMain, result.Result);
                 return;
@@ -68,7 +68,7 @@ public partial class FormProjectManagement : Form
                         result = await RestClient.AddProjectAsync(form.Project);
                     }
 
-                    if (result.Result != RestClient.CommunicationResult.Success)
+                    if (result.Result != RestClient.CommunicationResultEnum.OK)
                     {
                         SharedCode.HandleError(formMain, result.Result);
                         continue;
@@ -109,7 +109,7 @@ public partial class FormProjectManagement : Form
                         result = await RestClient.UpdateProjectAsync(form.Project);
                     }
 
-                    if (result.Result != RestClient.CommunicationResult.Success)
+                    if (result.Result != RestClient.CommunicationResultEnum.OK)
                     {
                         SharedCode.HandleError(formMain, result.Result);
                         continue;
@@ -145,7 +145,7 @@ public partial class FormProjectManagement : Form
                 result = await RestClient.DeleteProjectAsync(((ProjectExtended)lstProject.SelectedItem).Id);
             }
 
-            if (result.Result != RestClient.CommunicationResult.Success)
+            if (result.Result != RestClient.CommunicationResultEnum.OK)
             {
                 SharedCode.HandleError(formMain, result.Result);
                 return;

@@ -262,7 +262,6 @@ namespace AgileTimeTrackingCore
             
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
-            MdiChildrenMinimizedAnchorBottom = false;
             MinimizeBox = false;
             Name = "FormReportTime";
             ShowIcon = false;

@@ -1,5 +1,5 @@
 using Serilog;
-using SharedCode = Shared.SharedCode;
+using SharedCode = AgileTimeTrackingCore.SharedCode;
 
 
 namespace AgileTimeTrackingCore

@@ -87,7 +87,7 @@ namespace AgileTimeTrackingCore
                 }
                 // Local settings change only after the server accepts the value. The Save button
                 // stays enabled on failure so the user can retry.
-                if (res.Result == RestResults.ok)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
@@ -126,7 +126,7 @@ namespace AgileTimeTrackingCore
                 {
                     res = await RestClient.SetWeekEndDays(weekEndDays);
                 }
-                if (res.Result == RestResults.ok)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
@@ -158,7 +158,7 @@ namespace AgileTimeTrackingCore
                 {
                     res = await RestClient.SetMaxShortLeaveSeconds((int)nudShortLeaveDuration.Value * 60);
                 }
-                if (res.Result == RestResults.ok)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
@@ -190,7 +190,7 @@ namespace AgileTimeTrackingCore
                 {
                     res = await RestClient.SetWorkingSecondsPerDay((int)hours);
                 }
-                if (res.Result == RestResults.ok)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
@@ -221,7 +221,7 @@ namespace AgileTimeTrackingCore
                 {
                     res = await RestClient.SetIsTimeBoxingEnabled(isEnabled);
                 }
-                if (res.Result == RestResults.ok)
+                if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 

@@ -50,7 +50,7 @@ public partial class FormSkillManagement : Form
                 isTransfer = true;
             }
             using (new CursorWait(this)) apiResult = await RestClient.GetUserSkillsAsync(userId, isTransfer);
-            if (apiResult.Result != RestClient.CommunicationResults.Success)
+            if (apiResult.Result != RestClient.CommunicationResultEnum.OK)
             {
                 SharedCode.HandleError(formMain, apiResult.Result);
                 return;
@@ -83,7 +83,7 @@ public partial class FormSkillManagement : Form
                 RestClient.ApiResult<LongId> apiResult;
                 using (new CursorWait(this))
                     apiResult = await RestClient.AddSkillAsync(skill!);
-                if (apiResult.Result != RestClient.CommunicationResults.Success)
+                if (apiResult.Result != RestClient.CommunicationResultEnum.OK)
                 {
                     SharedCode.HandleError(formMain, apiResult.Result);
                     continue;
@@ -128,7 +128,7 @@ public partial class FormSkillManagement : Form
                 RestClient.ApiResult<NoData> apiResult;
                 using (new CursorWait(this))
                     apiResult = await RestClient.UpdateSkillAsync(skill!);
-                if (apiResult.Result != RestClient.CommunicationResults.Success)
+                if (apiResult.Result != RestClient.CommunicationResultEnum.OK)
                 {
                     SharedCode.HandleError(formMain, apiResult.Result);
                     continue;
@@ -167,7 +167,7 @@ public partial class FormSkillManagement : Form
             RestClient.ApiResult<NoData> apiResult;
             using (new CursorWait(this))
                 apiResult = await RestClient.DeleteSkillAsync(((SkillExtended)lstPlans.SelectedItem).Id);
-            if (apiResult.Result != RestClient.CommunicationResults.Success)
+            if (apiResult.Result != RestClient.CommunicationResultEnum.OK)
             {
                 SharedCode.HandleError(formMain, apiResult.Result);
                 return;

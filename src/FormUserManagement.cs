@@ -88,7 +88,7 @@ public class FormUserManagement : Form
                 result = await GetUserExtendedListByDepartment(dep.Id, !chkEnabled.Checked);
             }
 
-            if (result.Result == CommunicationResult.Success)
+            if (result.Result == CommunicationResultEnum.OK)
             {
                 formMain.HandleCommunicationResult(result.Result);
                 lstUser.DataSource = result.Data;
@@ -136,7 +136,7 @@ public class FormUserManagement : Form
                         result = await AddDepartmentAsync(dep);
                     }
 
-                    if (result.Result != CommunicationResult.Success)
+                    if (result.Result != CommunicationResultEnum.OK)
                     {
                         HandleError(formMain, result.Result);
                         continue;
@@ -176,7 +176,7 @@ public class FormUserManagement : Form
                 result = await DeleteDepartmentAsync(((Department) lstDepartment.SelectedItem).Id);
             }
 
-            if (result.Result == CommunicationResult.Success)
+            if (result.Result == CommunicationResultEnum.OK)
             {
                 formMain.HandleCommunicationResult(result.Result);
                 var departmentList = (List<Department>) lstDepartment.DataSource;
@@ -223,7 +223,7 @@ public class FormUserManagement : Form
                         result = await UpdateDepartmentAsync(depCopy);
                     }
 
-                    if (result.Result != CommunicationResult.Success)
+                    if (result.Result != CommunicationResultEnum.OK)
                     {
                         HandleError(formMain, result.Result);
                         continue;
@@ -270,7 +270,7 @@ public class FormUserManagement : Form
                         result = await AddUserAsync(form.User);
                     }
 
-                    if (result.Result != CommunicationResult.Success)
+                    if (result.Result != CommunicationResultEnum.OK)
                     {
                         HandleError(formMain, result.Result);
                         continue;
@@ -331,7 +331,7 @@ public class FormUserManagement : Form
                         result = await UpdateUserAsync(user);
                     }
 
-                    if (result.Result != CommunicationResult.Success)
+                    if (result.Result != CommunicationResultEnum.OK)
                     {
                         HandleError(formMain, result.Result);
 
@@ -387,7 +387,7 @@ public class FormUserManagement : Form
                 result = await DeleteUserAsync(((UserExtended) lstUser.SelectedItem).Id);
             }
 
-            if (result.Result == CommunicationResult.Success)
+            if (result.Result == CommunicationResultEnum.OK)
             {
                 formMain.HandleCommunicationResult(result.Result);
                 var userList = (List<UserExtended>) lstUser.DataSource;

@@ -241,7 +241,7 @@ public static class RestClient
             {
                 result.Result = RestClient.CommunicationResultEnum.Forbbiden;
             }
-            else if (response.StatusCode == HttpStatusCode.UnprocessableContent)
+            else if (response.StatusCode == (HttpStatusCode)422)
             {
                 result.Result = RestClient.CommunicationResultEnum.UnprocessableEntity;
             }
