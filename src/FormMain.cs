@@ -13,8 +13,8 @@ public class FormMain : Form
 {
     /// <summary>How often a screenshot is taken while a task runs.</summary>
     public static readonly TimeSpan ScreenshotInterval = TimeSpan.FromMinutes(2);
-    /// <summary>No input for longer than this ends the running task at the last input.</summary>
-    public static readonly TimeSpan IdleLimit = TimeSpan.FromMinutes(5);
+    /// <summary>No input for longer than this ends the running task at the last input (tests shorten it).</summary>
+    internal static TimeSpan IdleLimit = TimeSpan.FromMinutes(5);
     /// <summary>How often waiting tasks and leaves are sent.</summary>
     public static readonly TimeSpan SendInterval = TimeSpan.FromMinutes(5);
 
@@ -172,7 +172,7 @@ public class FormMain : Form
         _ = RefreshProjectsAsync();
     }
 
-    async Task RefreshProjectsAsync()
+    internal async Task RefreshProjectsAsync()
     {
         try
         {
