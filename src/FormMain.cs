@@ -450,12 +450,13 @@ public class FormMain : Form
                     KeepConflict(task.TaskGuid, task);
                     newConflicts = true;
                 }
-                else if (result.Result != RestClient.CommunicationResultEnum.OK || !await SendImagesAsync(task))
+                else if (result.Result != RestClient.CommunicationResultEnum.OK)
                 {
                     HandleCommunicationResult(result.Result);
                     return;
                 }
-                foreach (var image in DAL.GetTaskImages(task.Id)) DAL.DeleteImageTask(image);
+                else if (!await SendImagesAsync(task)) return;
+                // The schema deletes the images of a refused task with it.
                 DAL.DeleteTask(task);
             }
 
@@ -497,7 +498,11 @@ public class FormMain : Form
             image.TaskGuid = task.TaskGuid;
             image.Serial = ++serial;
             var result = await RestClient.PostTaskImageAsync(image);
-            if (result != RestClient.CommunicationResultEnum.OK && !IsRefused(result)) return false;
+            if (result != RestClient.CommunicationResultEnum.OK && !IsRefused(result))
+            {
+                HandleCommunicationResult(result);
+                return false;
+            }
             DAL.DeleteImageTask(image);
         }
         return true;
