@@ -73,6 +73,8 @@ public class FormMain : Form
         AddMenu(mnuTime, "&Report Time...", () => ShowWindow(new FormReportTime()));
         AddMenu(mnuTime, "&My Leave Requests...", async () => await ShowLeaveReportAsync(false));
         AddMenu(mnuTime, "Leave &Approvals...", async () => await ShowLeaveReportAsync(true));
+        AddMenu(mnuTime, "My &Tasks...", async () => await FormTaskReport.ShowAsync(this, false));
+        AddMenu(mnuTime, "Task A&pprovals...", async () => await FormTaskReport.ShowAsync(this, true));
 
         AddMenu(mnuAdmin, "&Users...", () => ShowWindow(new FormUserManagement(this)));
         AddMenu(mnuAdmin, "&Projects...", () => ShowWindow(new FormProjectManagement(this)));
