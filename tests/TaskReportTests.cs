@@ -131,9 +131,10 @@ public class TaskReportTests
         await Task.Yield();
         try
         {
-            // Painting sets which buttons are enabled, as on screen.
-            report.Refresh();
-            await act((DataGridView)SignInTests.Control(report, "dgReport"));
+            // Formatting the status sets which buttons are enabled, as painting does on screen.
+            var grid = (DataGridView)SignInTests.Control(report, "dgReport");
+            foreach (DataGridViewRow row in grid.Rows) _ = row.Cells["colStatus"].FormattedValue;
+            await act(grid);
         }
         finally
         {
