@@ -67,17 +67,21 @@ public class FormMain : Form
         mnuFile.DropDownItems.Add(mnuConflicts);
         mnuConflicts.Click += (_, _) => ShowConflicts();
         mnuFile.DropDownItems.Add(new ToolStripSeparator());
+        AddMenu(mnuFile, "Change &Password...", () => ShowWindow(new FormChangePassword(this)));
+        AddMenu(mnuFile, "Sign &Out", async () => await SignOutAsync());
         AddMenu(mnuFile, "E&xit", ExitProgram);
 
         var mnuTime = new ToolStripMenuItem("&Time");
         AddMenu(mnuTime, "&Report Time...", () => ShowWindow(new FormReportTime()));
         AddMenu(mnuTime, "&My Leave Requests...", async () => await ShowLeaveReportAsync(false));
         AddMenu(mnuTime, "Leave &Approvals...", async () => await ShowLeaveReportAsync(true));
+        AddMenu(mnuTime, "&Statistics...", () => ShowWindow(new FormStatistics(this)));
 
         AddMenu(mnuAdmin, "&Users...", () => ShowWindow(new FormUserManagement(this)));
         AddMenu(mnuAdmin, "&Projects...", () => ShowWindow(new FormProjectManagement(this)));
         AddMenu(mnuAdmin, "&Holidays...", () => ShowWindow(new FormHolidayManagement(this)));
         AddMenu(mnuAdmin, "&Settings...", () => ShowWindow(new FormSettings(this)));
+        AddMenu(mnuAdmin, "&Licence...", () => ShowWindow(new FormLicense(this)));
         mnuAdmin.Visible = false;
 
         menu.Items.AddRange([mnuFile, mnuTime, mnuAdmin]);
@@ -150,6 +154,19 @@ public class FormMain : Form
         {
             signingIn = false;
         }
+    }
+
+    /// <summary>Stops the running task and lets what waits go first, ends the session, then asks for the sign-in again; Cancel ends the program.</summary>
+    internal async Task SignOutAsync()
+    {
+        if (runningTaskId != null) StopTask(DateTimeOffset.Now);
+        while (sending) await Task.Delay(100);
+        await RestClient.LogoutAsync();
+        signedIn = false;
+        lblServer.Text = "Not signed in";
+        Settings.Default.AuthToken = "";
+        Settings.Default.Save();
+        if (!await SignInAsync()) ExitProgram();
     }
 
     /// <summary>Keeps the new token and opens the user's local database.</summary>

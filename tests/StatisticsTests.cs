@@ -1,0 +1,93 @@
+using AgileTimeTrackingCore.Properties;
+using Shared;
+
+namespace AgileTimeTrackingCore.Tests;
+
+[Collection("server")]
+public class StatisticsTests(ServerFixture fixture)
+{
+    /// <summary>J14: tasks sent by two users add up per user and project, then per project, in the statistics window.</summary>
+    [Fact]
+    public void StatisticsAddUpTasksOfTwoUsers()
+    {
+        Settings.Default.ServerURL = fixture.Server.Url;
+        UseToken("admin", ServerStandIn.AdminPassword);
+        int department = RestClient.AddDepartmentAsync(new Department(0, "J14 Dept")).Result.Data!.Id;
+        long alpha = RestClient.AddProjectAsync(new ProjectExtended { Name = "J14 Alpha", IsEnabled = true }).Result.Data!.Id;
+        long beta = RestClient.AddProjectAsync(new ProjectExtended { Name = "J14 Beta", IsEnabled = true }).Result.Data!.Id;
+        AddUser("j14-ann", "J14 Ann", department);
+        AddUser("j14-bob", "J14 Bob", department);
+        PostTasks("j14-ann", (alpha, 3600), (alpha, 1800), (beta, 7200));
+        PostTasks("j14-bob", (alpha, 3600));
+
+        var shown = new List<string>();
+        Ui.Run(async () =>
+        {
+            using var main = new FormMain();
+            await main.SignInAsync();
+            using var form = new FormStatistics(main);
+            form.Show();
+            var departments = (ComboBox)SignInTests.Control(form, "cmbDepartment");
+            await Until(() => departments.Items.Count > 1);
+            departments.SelectedIndex = departments.FindStringExact("J14 Dept");
+            shown.AddRange(await RefreshAsync(form));
+            ((CheckBox)SignInTests.Control(form, "chkGroupByName")).Checked = false;
+            shown.AddRange(await RefreshAsync(form));
+        }, form =>
+        {
+            if (form is FormCredentials credentials) SignIn(credentials, "admin", ServerStandIn.AdminPassword);
+        });
+
+        Assert.Equal(["J14 Ann|J14 Alpha||1.5", "J14 Ann|J14 Beta||2", "J14 Bob|J14 Alpha||1", "|J14 Alpha||2.5", "|J14 Beta||2"], shown);
+    }
+
+    static async Task<string[]> RefreshAsync(Form form)
+    {
+        var grid = (DataGridView)SignInTests.Control(form, "dgStats");
+        object before = grid.DataSource;
+        SignInTests.Click(form, "btnRefresh");
+        await Until(() => grid.DataSource != before);
+        return grid.Rows.Cast<DataGridViewRow>().Select(row => string.Join("|", row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value))).ToArray();
+    }
+
+    static void PostTasks(string userId, params (long Project, long Seconds)[] tasks)
+    {
+        UseToken(userId, userId + "-pass");
+        foreach (var (project, seconds) in tasks)
+            Assert.Equal(RestClient.CommunicationResultEnum.OK, RestClient.PostTask(new Shared.Task
+            {
+                TaskGuid = Guid.NewGuid(), TaskType = 1, Id_Project = project, Start = DateTimeOffset.Now, Duration = seconds
+            }).Result.Result);
+    }
+
+    /// <summary>Adds a user with the password userId + "-pass"; needs an admin's token.</summary>
+    internal static void AddUser(string userId, string name, int department) =>
+        Assert.Equal(RestClient.CommunicationResultEnum.OK, RestClient.AddUserAsync(new UserExtended
+        {
+            UserId = userId, Name = name, Password = userId + "-pass", IdDepartment = department, IsEnabled = true, StartDate = DateTime.Today
+        }).Result.Result);
+
+    internal static void UseToken(string userId, string password)
+    {
+        var login = RestClient.LoginAsync(userId, password).Result;
+        Assert.Equal(RestClient.CommunicationResultEnum.OK, login.Result);
+        Settings.Default.AuthToken = login.Data!.AccessToken;
+    }
+
+    internal static void SignIn(FormCredentials credentials, string userId, string password)
+    {
+        credentials.txtUserId.Text = userId;
+        credentials.txtPassword.Text = password;
+        credentials.txtServer.Text = Settings.Default.ServerURL;
+        SignInTests.Click(credentials, "btnOK");
+    }
+
+    internal static async Task Until(Func<bool> condition)
+    {
+        for (int i = 0; !condition(); i++)
+        {
+            Assert.True(i < 200, "The window did not get there in 10 seconds.");
+            await Task.Delay(50);
+        }
+    }
+}
