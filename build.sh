@@ -6,7 +6,7 @@ cd "$(dirname "$0")"
 
 install_missing() {
     local missing=()
-    for package in mono-complete xvfb xauth libgdiplus libx11-dev libxss-dev gcc python3 xdotool; do
+    for package in mono-complete xvfb xauth libgdiplus libx11-dev libxss-dev gcc python3 xdotool "$@"; do
         dpkg -s "$package" >/dev/null 2>&1 || missing+=("$package")
     done
     if [ ${#missing[@]} -gt 0 ]; then
@@ -33,7 +33,11 @@ test)
         mono "$runner" tests/bin/Release/net48/AgileTimeTrackingCore.Tests.dll -parallel none -noshadow
     ;;
 start)
-    install_missing
+    install_missing cups printer-driver-cups-pdf
+    # Mono's print preview shows pages only when a printer is installed: a PDF printer in CUPS.
+    lpstat -r | grep -q "is running" || cupsd
+    lpstat -p PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
+    lpadmin -d PDF
     dotnet build stubs/server -c Release -v q -nologo
     dotnet build src -c Release -v q -nologo
     dotnet "$server_dll" --urls http://127.0.0.1:5080 &

@@ -146,12 +146,12 @@ namespace AgileTimeTrackingCore
                 var rowIdsToProcess = new List<long>();
                 foreach (var row in Records)
                 {
-                    if (row.Status == (byte)ApprovalStatus.Pending)
+                    if (row.Status == (byte)ApprovalStatus.Pending && row.IdAppUser != Properties.Settings.Default.Id)
                     {
                         rowIdsToProcess.Add(row.Id);
                     }
                 }
-                // If no row is pending, nothing is sent and nothing changes.
+                // If no other user's request is pending, nothing is sent and nothing changes.
                 if (rowIdsToProcess.Count > 0)
                 {
                     RestClient.ApiResult<NoData> apiResult;

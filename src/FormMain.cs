@@ -71,6 +71,7 @@ public class FormMain : Form
 
         var mnuTime = new ToolStripMenuItem("&Time");
         AddMenu(mnuTime, "&Report Time...", () => ShowWindow(new FormReportTime()));
+        AddMenu(mnuTime, "Request &Leave...", async () => { ShowWindow(new FormRequestLeave()); await SendPendingAsync(); });
         AddMenu(mnuTime, "&My Leave Requests...", async () => await ShowLeaveReportAsync(false));
         AddMenu(mnuTime, "Leave &Approvals...", async () => await ShowLeaveReportAsync(true));
 
@@ -525,7 +526,7 @@ public class FormMain : Form
     // Reports
 
     /// <summary>The user's own leave requests, or with approvals those the user may approve.</summary>
-    async Task ShowLeaveReportAsync(bool approvals)
+    internal async Task ShowLeaveReportAsync(bool approvals)
     {
         try
         {
