@@ -73,6 +73,7 @@ public class FormMain : Form
 
         var mnuTime = new ToolStripMenuItem("&Time");
         AddMenu(mnuTime, "&Report Time...", () => ShowWindow(new FormReportTime()));
+        AddMenu(mnuTime, "Request &Leave...", async () => { ShowWindow(new FormRequestLeave()); await SendPendingAsync(); });
         AddMenu(mnuTime, "&My Leave Requests...", async () => await ShowLeaveReportAsync(false));
         AddMenu(mnuTime, "Leave &Approvals...", async () => await ShowLeaveReportAsync(true));
         AddMenu(mnuTime, "My &Tasks...", async () => await FormTaskReport.ShowAsync(this, false));
@@ -549,7 +550,7 @@ public class FormMain : Form
     // Reports
 
     /// <summary>The user's own leave requests, or with approvals those the user may approve.</summary>
-    async Task ShowLeaveReportAsync(bool approvals)
+    internal async Task ShowLeaveReportAsync(bool approvals)
     {
         try
         {
