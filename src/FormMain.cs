@@ -125,6 +125,8 @@ public class FormMain : Form
         }
         // What a crash left running is dropped once, at start.
         DAL.DeleteUncompletedTasks();
+        // Time boxing and the short leave's length are the server's work settings.
+        await SyncCode.RefreshWorkingEnvironment(this, this);
         await SendPendingAsync();
         tmrSend.Start();
     }

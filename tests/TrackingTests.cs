@@ -159,9 +159,9 @@ public class TrackingTests(ServerFixture fixture)
         Assert.Equal(1, conflictsShown);
     }
 
-    /// <summary>At start, after the sign-in, a task a crash left running is dropped and what was finished is sent.</summary>
+    /// <summary>At start, after the sign-in, a task a crash left running is dropped, the server's work settings are taken and what was finished is sent.</summary>
     [Fact]
-    public void StartDropsUnfinishedTasks()
+    public void StartDropsUnfinishedTasksAndTakesWorkSettings()
     {
         Project? project = null;
         Ui.Run(async () =>
@@ -173,9 +173,11 @@ public class TrackingTests(ServerFixture fixture)
                 DAL.AddManualTask(project, Constants.ListOfTasks[0], DateTime.Now.AddHours(-1), 60, "finished", null);
             }
 
+            await RestClient.SetWorkingSecondsPerDay(27000);
             using var main = await ShowMainAsync();
             await WaitUntilAsync(() => DAL.GetPendingTasks().Count == 0);
             Assert.Equal("finished", (await ServerTaskAsync(project.Id)).Memo);
+            Assert.Equal(27000, Settings.Default.WorkingSecondsPerDay);
         }, form => SignInAsAdmin(form, fixture.Server));
     }
 }
