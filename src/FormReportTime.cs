@@ -145,7 +145,7 @@ namespace AgileTimeTrackingCore
         {
             try
             {
-                var Skills = await SyncCode.GetSkills(!(((Shared.TaskType)cmbTask.SelectedItem).Id == 7));
+                var Skills = await SyncCode.GetSkills(((Shared.TaskType)cmbTask.SelectedItem).Id == 7);
 
                 cmbSubject.DataSource = Skills;
                 cmbSubject.SelectedIndex = -1;

@@ -7,11 +7,11 @@ namespace AgileTimeTrackingCore
     {
         private FormMain? formMain;
         /// <summary>
-        /// Split runs once, when the form is built, but Select is deferred, so every Contains call
-        /// parses the names again. Enum.Parse throws on a name that is not a DayOfWeek. An empty
-        /// setting gives no weekend days.
+        /// Read from the setting on every use, so the boxes show what RefreshWorkingEnvironment
+        /// stored. Enum.Parse throws on a name that is not a DayOfWeek. An empty setting gives no
+        /// weekend days.
         /// </summary>
-        private IEnumerable<DayOfWeek> mWeekEndDays = Properties.Settings.Default.WeekEndDays
+        private IEnumerable<DayOfWeek> mWeekEndDays => Properties.Settings.Default.WeekEndDays
             .Split(',', StringSplitOptions.RemoveEmptyEntries)
             .Select(x => (DayOfWeek)Enum.Parse(typeof(DayOfWeek), x));
         private bool loading = false;

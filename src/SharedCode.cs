@@ -63,6 +63,9 @@ public static class SharedCode
     public static void Rebind(ListControl control, object list)
     {
         control.DataSource = null;
+        // A new context starts the list's position afresh: Mono keeps the old one, which is past the
+        // end once the last item is removed, and throws.
+        control.BindingContext = new BindingContext();
         control.DataSource = list;
     }
 
