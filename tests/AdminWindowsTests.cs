@@ -1,5 +1,6 @@
 using AgileTimeTrackingCore.Properties;
 using Shared;
+using static AgileTimeTrackingCore.Tests.Ui;
 
 namespace AgileTimeTrackingCore.Tests;
 
@@ -412,7 +413,7 @@ public class AdminWindowsTests(ServerFixture fixture)
     {
         Settings.Default.ServerURL = url ?? fixture.Server.Url;
         var main = new FormMain();
-        main.SignedIn("admin", await Server(RestClient.LoginAsync("admin", ServerStandIn.AdminPassword)));
+        await ServerStandIn.SignInAsync(main, "admin");
         return main;
     }
 
@@ -442,11 +443,6 @@ public class AdminWindowsTests(ServerFixture fixture)
 
     static T Get<T>(Form form, string name) where T : Control => (T)SignInTests.Control(form, name);
 
-    static async Task Until(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
-    {
-        for (var start = DateTime.Now; !condition(); await Task.Delay(50))
-            if (DateTime.Now - start > TimeSpan.FromSeconds(20)) throw new TimeoutException($"The window did not get there (line {line}).");
-    }
 
     static async Task<T> Shown<T>() where T : Form
     {

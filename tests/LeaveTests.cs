@@ -20,17 +20,11 @@ public class LeaveTests
         return (userId, RestClient.AddUserAsync(user).Result.Data!.Id);
     }
 
-    static async Task SignInAs(FormMain main, string userId) =>
-        main.SignedIn(userId, (await RestClient.LoginAsync(userId, Password)).Data!);
+    static Task SignInAs(FormMain main, string userId) => ServerStandIn.SignInAsync(main, userId, Password);
 
     static T Control<T>(Form form, string name) => (T)(object)SignInTests.Control(form, name);
 
     static ToolStripItem ToolButton(Form form, string name) => Control<ToolStrip>(form, "toolStrip1").Items[name];
-
-    static async Task WaitFor(Func<bool> done)
-    {
-        for (int i = 0; i < 100 && !done(); i++) await Task.Delay(100);
-    }
 
     /// <summary>Clicks the row's action cell, once the grid has formatted the row as it does when painting it.</summary>
     static void ClickAction(FormLeaveReport report, int row)
@@ -55,7 +49,7 @@ public class LeaveTests
             using var main = new FormMain();
             await SignInAs(main, user.UserId);
             ((ToolStripMenuItem)main.MainMenuStrip.Items[1]).DropDownItems.Cast<ToolStripItem>().Single(x => x.Text == "Request &Leave...").PerformClick();
-            await WaitFor(() => DAL.GetPendingLeaves().Count == 0);
+            await Ui.Until(() => DAL.GetPendingLeaves().Count == 0);
             onServer = (await RestClient.GetLeavesAsync(user.Id, null, null, null, null, null, null, null)).Data!;
         }, async form =>
         {
@@ -122,7 +116,7 @@ public class LeaveTests
                 managerSaw = report.Records.Select(x => x.Name).ToList();
                 ToolButton(report, "btnApproveAll").PerformClick();
             }
-            await WaitFor(() => Pending() != pending);
+            await Ui.Until(() => Pending() != pending);
             report.Close();
         });
 

@@ -19,12 +19,12 @@ public class LicenseTests(ServerFixture fixture)
             using var form = new FormLicense(main);
             form.Show();
             var lblState = SignInTests.Control(form, "lblState");
-            await StatisticsTests.Until(() => lblState.Text != "");
+            await Ui.Until(() => lblState.Text != "");
             SignInTests.Control(form, "txtKey").Text = "AAAA-BBBB-CCCC-DDDD";
             SignInTests.Click(form, "btnActivate");
-            await StatisticsTests.Until(() => Ui.Messages.Count == 1);
+            await Ui.Until(() => Ui.Messages.Count == 1);
             SignInTests.Click(form, "btnDeactivate");
-            await StatisticsTests.Until(() => Ui.Messages.Count == 2);
+            await Ui.Until(() => Ui.Messages.Count == 2);
             state = lblState.Text;
         });
 

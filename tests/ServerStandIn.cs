@@ -51,6 +51,10 @@ public sealed class ServerStandIn : IDisposable
         return this;
     }
 
+    /// <summary>Leaves the main window as a successful sign-in does.</summary>
+    public static async Task SignInAsync(FormMain main, string userId, string password = AdminPassword) =>
+        main.SignedIn(userId, (await RestClient.LoginAsync(userId, password)).Data!);
+
     public void Dispose()
     {
         process.Kill();

@@ -101,6 +101,15 @@ public class SignInTests(ServerFixture fixture)
         });
     }
 
+    /// <summary>Signs in through the sign-in dialog.</summary>
+    internal static void SignIn(FormCredentials credentials, string userId, string password, string serverUrl)
+    {
+        credentials.txtUserId.Text = userId;
+        credentials.txtPassword.Text = password;
+        credentials.txtServer.Text = serverUrl;
+        Click(credentials, "btnOK");
+    }
+
     internal static Control Control(Form form, string name) => form.Controls.Find(name, true).Single();
 
     internal static void Click(Form form, string name) => ((Button)Control(form, name)).PerformClick();

@@ -31,16 +31,16 @@ public class SignOutTests(ServerFixture fixture)
             var item = file.DropDownItems.Cast<ToolStripItem>().Single(x => x.Text == "Change &Password...");
             // Posted, since the dialog it opens runs its own message loop.
             SynchronizationContext.Current!.Post(_ => item.PerformClick(), null);
-            await StatisticsTests.Until(() => Ui.Messages.Count == 1 && change!.Enabled);
+            await Ui.Until(() => Ui.Messages.Count == 1 && change!.Enabled);
             SignInTests.Control(change!, "txtOldPassword").Text = "j16-user-pass";
             SignInTests.Click(change!, "btnOK");
-            await StatisticsTests.Until(() => !change!.Visible);
+            await Ui.Until(() => !change!.Visible);
         }, form =>
         {
             if (form is FormCredentials credentials)
             {
                 signIns++;
-                StatisticsTests.SignIn(credentials, "j16-user", "j16-user-pass");
+                SignInTests.SignIn(credentials, "j16-user", "j16-user-pass", Settings.Default.ServerURL);
             }
             else if (form is FormChangePassword)
             {

@@ -28,14 +28,14 @@ public class StatisticsTests(ServerFixture fixture)
             using var form = new FormStatistics(main);
             form.Show();
             var departments = (ComboBox)SignInTests.Control(form, "cmbDepartment");
-            await Until(() => departments.Items.Count > 1);
+            await Ui.Until(() => departments.Items.Count > 1);
             departments.SelectedIndex = departments.FindStringExact("J14 Dept");
             shown.AddRange(await RefreshAsync(form));
             ((CheckBox)SignInTests.Control(form, "chkGroupByName")).Checked = false;
             shown.AddRange(await RefreshAsync(form));
         }, form =>
         {
-            if (form is FormCredentials credentials) SignIn(credentials, "admin", ServerStandIn.AdminPassword);
+            if (form is FormCredentials credentials) SignInTests.SignIn(credentials, "admin", ServerStandIn.AdminPassword, Settings.Default.ServerURL);
         });
 
         Assert.Equal(["J14 Ann|J14 Alpha||1.5", "J14 Ann|J14 Beta||2", "J14 Bob|J14 Alpha||1", "|J14 Alpha||2.5", "|J14 Beta||2"], shown);
@@ -46,7 +46,7 @@ public class StatisticsTests(ServerFixture fixture)
         var grid = (DataGridView)SignInTests.Control(form, "dgStats");
         object before = grid.DataSource;
         SignInTests.Click(form, "btnRefresh");
-        await Until(() => grid.DataSource != before);
+        await Ui.Until(() => grid.DataSource != before);
         return grid.Rows.Cast<DataGridViewRow>().Select(row => string.Join("|", row.Cells.Cast<DataGridViewCell>().Select(cell => cell.Value))).ToArray();
     }
 
@@ -74,20 +74,5 @@ public class StatisticsTests(ServerFixture fixture)
         Settings.Default.AuthToken = login.Data!.AccessToken;
     }
 
-    internal static void SignIn(FormCredentials credentials, string userId, string password)
-    {
-        credentials.txtUserId.Text = userId;
-        credentials.txtPassword.Text = password;
-        credentials.txtServer.Text = Settings.Default.ServerURL;
-        SignInTests.Click(credentials, "btnOK");
-    }
 
-    internal static async Task Until(Func<bool> condition)
-    {
-        for (int i = 0; !condition(); i++)
-        {
-            Assert.True(i < 200, "The window did not get there in 10 seconds.");
-            await Task.Delay(50);
-        }
-    }
 }

@@ -113,7 +113,7 @@ public class TaskReportTests
     /// <summary>As admin: a manager, a worker they manage (both with password "pass-1") and a project.</summary>
     static async Task<Project> SetUpAsync(FormMain main, string name)
     {
-        main.SignedIn("admin", (await RestClient.LoginAsync("admin", ServerStandIn.AdminPassword)).Data!);
+        await ServerStandIn.SignInAsync(main, "admin");
         int department = Main.AppUser.Department!.Id;
         long manager = (await RestClient.AddUserAsync(new UserExtended { UserId = name + "-m", Name = name + " manager", Password = "pass-1", IdDepartment = department, IsEnabled = true })).Data!.Id;
         await RestClient.AddUserAsync(new UserExtended { UserId = name + "-w", Name = name + " worker", Password = "pass-1", IdDepartment = department, IdManager = manager, IsEnabled = true });
@@ -122,8 +122,7 @@ public class TaskReportTests
         return project;
     }
 
-    static async Task SignInAsync(FormMain main, string userId) =>
-        main.SignedIn(userId, (await RestClient.LoginAsync(userId, "pass-1")).Data!);
+    static Task SignInAsync(FormMain main, string userId) => ServerStandIn.SignInAsync(main, userId, "pass-1");
 
     /// <summary>Acts on the report's grid once the report is showing, then closes it.</summary>
     static async Task ActAsync(FormTaskReport report, Func<DataGridView, Task> act)
@@ -154,7 +153,7 @@ public class TaskReportTests
     static async Task ClickAsync(DataGridView grid, DataGridViewRow row, Func<bool> done)
     {
         Click(grid, row, "colAction");
-        for (int i = 0; i < 100 && !done(); i++) await Task.Delay(100);
+        await Ui.Until(done);
     }
 
     static byte[] Jpeg(int width, int height)

@@ -12,18 +12,14 @@ public class TrackingTests(ServerFixture fixture)
     {
         var main = new FormMain();
         main.Show();
-        await WaitUntilAsync(() => main.cmbProject.DataSource != null);
+        await Ui.Until(() => main.cmbProject.DataSource != null);
         return main;
     }
 
     /// <summary>Signs in as admin in the sign-in dialog.</summary>
     static void SignInAsAdmin(Form form, ServerStandIn server)
     {
-        if (form is not FormCredentials credentials) return;
-        credentials.txtUserId.Text = "admin";
-        credentials.txtPassword.Text = ServerStandIn.AdminPassword;
-        credentials.txtServer.Text = server.Url;
-        SignInTests.Click(credentials, "btnOK");
+        if (form is FormCredentials credentials) SignInTests.SignIn(credentials, "admin", ServerStandIn.AdminPassword, server.Url);
     }
 
     /// <summary>A new project on the server, chosen in the main window with the given task type.</summary>
@@ -42,10 +38,6 @@ public class TrackingTests(ServerFixture fixture)
 
     static void Xdotool(string arguments) => Process.Start("xdotool", arguments)!.WaitForExit();
 
-    static async Task WaitUntilAsync(Func<bool> condition)
-    {
-        for (var until = DateTime.Now.AddSeconds(20); !condition() && DateTime.Now < until;) await Task.Delay(100);
-    }
 
     /// <summary>J4 and J7: a task started and stopped in the main window reaches the server with its time and screenshot.</summary>
     [Fact]
@@ -60,7 +52,7 @@ public class TrackingTests(ServerFixture fixture)
             await Task.Delay(2100);
             main.SafeTakeScreenshot();
             main.btnStartStop.PerformClick();
-            await WaitUntilAsync(() => DAL.GetPendingTasks().Count == 0);
+            await Ui.Until(() => DAL.GetPendingTasks().Count == 0);
 
             var task = await ServerTaskAsync(project.Id);
             Assert.InRange(task.Duration, 2, 4);
@@ -85,7 +77,7 @@ public class TrackingTests(ServerFixture fixture)
             Assert.True(await main.StartTaskAsync());
             await Task.Delay(2000);
             Xdotool("mousemove 20 20");
-            await WaitUntilAsync(() => main.btnStartStop.Text == "&Start" && DAL.GetPendingTasks().Count == 0);
+            await Ui.Until(() => main.btnStartStop.Text == "&Start" && DAL.GetPendingTasks().Count == 0);
 
             // Stopped some seconds after the input, but counted only to it.
             Assert.InRange((await ServerTaskAsync(project.Id)).Duration, 1, 3);
@@ -107,11 +99,11 @@ public class TrackingTests(ServerFixture fixture)
             Assert.Equal(RestClient.CommunicationResultEnum.OK, (await RestClient.AddSkillAsync(plan)).Result);
             main.cmbTask.SelectedIndex = -1;
             main.cmbTask.SelectedItem = Constants.ListOfTasks.Single(x => x.Id == 6);
-            await WaitUntilAsync(() => main.cmbSubject.Items.Count > 0);
+            await Ui.Until(() => main.cmbSubject.Items.Count > 0);
             main.cmbSubject.SelectedIndex = 0;
 
             Assert.True(await main.StartTaskAsync());
-            await WaitUntilAsync(() => main.btnStartStop.Text == "&Start" && DAL.GetPendingTasks().Count == 0);
+            await Ui.Until(() => main.btnStartStop.Text == "&Start" && DAL.GetPendingTasks().Count == 0);
             Assert.Equal(2, (await ServerTaskAsync(project.Id)).Duration);
 
             Assert.False(await main.StartTaskAsync());
@@ -175,7 +167,7 @@ public class TrackingTests(ServerFixture fixture)
 
             await RestClient.SetWorkingSecondsPerDay(27000);
             using var main = await ShowMainAsync();
-            await WaitUntilAsync(() => DAL.GetPendingTasks().Count == 0);
+            await Ui.Until(() => DAL.GetPendingTasks().Count == 0);
             Assert.Equal("finished", (await ServerTaskAsync(project.Id)).Memo);
             Assert.Equal(27000, Settings.Default.WorkingSecondsPerDay);
         }, form => SignInAsAdmin(form, fixture.Server));

@@ -71,6 +71,13 @@ public static class Ui
         }
     }
 
+    /// <summary>Waits, letting the window code run, until the condition holds; fails after 20 seconds.</summary>
+    public static async Task Until(Func<bool> condition, [System.Runtime.CompilerServices.CallerLineNumber] int line = 0)
+    {
+        for (var start = DateTime.Now; !condition(); await Task.Delay(50))
+            if (DateTime.Now - start > TimeSpan.FromSeconds(20)) throw new TimeoutException($"The window did not get there (line {line}).");
+    }
+
     /// <summary>Mono's message box keeps its text in a field of its own.</summary>
     static string MessageText(Form box) =>
         box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box) as string ?? box.Text;
