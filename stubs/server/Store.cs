@@ -1,3 +1,5 @@
+// Part of the server stand-in (see Program.cs): the users, tokens and data it holds in memory.
+
 using System.Security.Cryptography;
 using Shared;
 
