@@ -59,13 +59,16 @@ public class FormStatistics : FixedDialog
         txtUser.Text = user?.Name ?? "(All)";
     }
 
+    /// <summary>The "(All)" entries have Id 0; no filter is sent for them.</summary>
+    static long? AllIsNull(long? id) => id == 0 ? null : id;
+
     private async void btnRefresh_Click(object? sender, EventArgs e)
     {
         try
         {
             RestClient.ApiResult<List<StatResult>> result;
             using (new CursorWait(this))
-                result = await RestClient.GetStatAsync(user?.Id, ((Project?)cmbProject.SelectedItem)?.Id, ((Department?)cmbDepartment.SelectedItem)?.Id,
+                result = await RestClient.GetStatAsync(user?.Id, AllIsNull(((Project?)cmbProject.SelectedItem)?.Id), AllIsNull(((Department?)cmbDepartment.SelectedItem)?.Id),
                     (short)nudFromYear.Value, (byte)nudFromMonth.Value, (short)nudToYear.Value, (byte)nudToMonth.Value,
                     (byte)(chkGroupByName.Checked ? 1 : 0), (byte)(chkGroupByProject.Checked ? 1 : 0), (byte)(chkGroupByDepartment.Checked ? 1 : 0));
             if (result.Result != RestClient.CommunicationResultEnum.OK)
