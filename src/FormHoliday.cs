@@ -135,8 +135,9 @@ namespace AgileTimeTrackingCore
 
                 if (holiday != null)
                 {
-                    dtpFinish.Value = holiday.Finish.DateTime;
+                    // Start goes first, since its change copies it into Finish.
                     dtpStart.Value = holiday.Start.DateTime;
+                    dtpFinish.Value = holiday.Finish.DateTime;
                     txtMemo.Text = holiday.Memo;
                 }
 

@@ -197,6 +197,12 @@ namespace AgileTimeTrackingCore
             {
                 bool ok;
 
+                // Shown again after a refused save, the dialog keeps what was entered.
+                if (loaded)
+                {
+                    return;
+                }
+
                 // This is set before the await so that events raised while the department list
                 // fills are ignored. The finally block clears it even if the refresh throws.
                 loading = true;

@@ -49,8 +49,9 @@ public class AdminWindowsTests(ServerFixture fixture)
     }
 
     /// <summary>
-    /// J8: a department is added and renamed; a user with a manager found by search is added to it, disabled (then
-    /// listed only without "Enabled Only") and deleted; then the department is deleted, on the server and locally.
+    /// J8: a department is added and renamed; a user with a manager found by search is added to it (after a refused user
+    /// id, with the start date entered), disabled (then listed only without "Enabled Only") and deleted; then the
+    /// department is deleted, on the server and locally.
     /// </summary>
     [Fact]
     public void DepartmentsAndUsersAreKept()
@@ -82,7 +83,10 @@ public class AdminWindowsTests(ServerFixture fixture)
             await Press(form, "btnAddUser");
             var userForm = await Shown<FormUser>();
             await Until(() => Get<ComboBox>(userForm, "cmbDepartment").Text == renamed);
-            Get<TextBox>(userForm, "txtUserId").Text = "user" + Stamp;
+            // A taken user id first: the server refuses it and the dialog comes back with what was entered.
+            var started = DateTime.Today.AddDays(-10);
+            Get<TextBox>(userForm, "txtUserId").Text = "admin";
+            Get<DateTimePicker>(userForm, "dtpStartDate").Value = started;
             Get<TextBox>(userForm, "txtName").Text = user;
             Get<TextBox>(userForm, "txtPassword").Text = "password1";
             await Press(userForm, "btnSelect");
@@ -92,6 +96,11 @@ public class AdminWindowsTests(ServerFixture fixture)
             await Until(() => Select(Get<ListBox>(search, "lstUsers"), "Admin"));
             await Press(search, "btnOK");
             await Until(() => Get<TextBox>(userForm, "txtManager").Text == "Admin");
+            await Press(userForm, "btnOK");
+            await Until(() => Ui.Messages.Remove("The item conflicts with one the server already has."));
+            await Until(() => userForm.Visible);
+            Assert.Equal(started, Get<DateTimePicker>(userForm, "dtpStartDate").Value.Date);
+            Get<TextBox>(userForm, "txtUserId").Text = "user" + Stamp;
             await Press(userForm, "btnOK");
             await Until(() => Select(users, user));
 
@@ -104,7 +113,7 @@ public class AdminWindowsTests(ServerFixture fixture)
             Get<CheckBox>(form, "chkEnabled").Checked = false;
             await Until(() => Select(users, user));
             var kept = Assert.Single(await Server(RestClient.GetUserExtendedListByDepartment(departmentId, true)));
-            Assert.Equal(("user" + Stamp, Settings.Default.Id, false), (kept.UserId, kept.IdManager, kept.IsEnabled));
+            Assert.Equal(("user" + Stamp, Settings.Default.Id, false, started), (kept.UserId, kept.IdManager, kept.IsEnabled, kept.StartDate.Date));
 
             await Press(form, "btnDeleteUser");
             await Until(() => users.Items.Count == 0);
@@ -203,7 +212,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         NoErrorShown();
     }
 
-    /// <summary>J11: a holiday is added to the shown year, seen read-only, copied alone and with all to later years, then revoked.</summary>
+    /// <summary>J11: a holiday of three days is added to the shown year, seen read-only with its finish, copied alone and with all to later years, then revoked.</summary>
     [Fact]
     public void HolidaysAreAddedCopiedAndRevoked()
     {
@@ -220,13 +229,15 @@ public class AdminWindowsTests(ServerFixture fixture)
             await Press(form, "btnAdd");
             var dialog = await Shown<FormHoliday>();
             Get<DateTimePicker>(dialog, "dtpStart").Value = new DateTime(year, 3, 2);
+            Get<DateTimePicker>(dialog, "dtpFinish").Value = new DateTime(year, 3, 4);
             Get<TextBox>(dialog, "txtMemo").Text = name;
             await Press(dialog, "btnSubmit");
             await Until(() => Select(list, name));
 
             await Press(form, "btnInfo");
             dialog = await Shown<FormHoliday>();
-            Assert.Equal((name, false, false), (Get<TextBox>(dialog, "txtMemo").Text, Get<TextBox>(dialog, "txtMemo").Enabled, Get<Button>(dialog, "btnSubmit").Visible));
+            Assert.Equal((name, new DateTime(year, 3, 4), false, false),
+                (Get<TextBox>(dialog, "txtMemo").Text, Get<DateTimePicker>(dialog, "dtpFinish").Value.Date, Get<TextBox>(dialog, "txtMemo").Enabled, Get<Button>(dialog, "btnSubmit").Visible));
             await CloseAsync(dialog);
 
             foreach (var (button, target) in new[] { ("btnCopy", year + 1), ("btnCopyAll", year + 2) })
