@@ -73,11 +73,17 @@ namespace AgileTimeTrackingCore
 
             try
             {
+                int year = (int)nudYear.Value;
                 RestClient.ApiResult<System.Collections.Generic.List<PublicHoliday>> res;
                 using (new CursorWait(this))
                 {
-                    res = await RestClient.GetHolidaysAsync((int)nudYear.Value);
+                    res = await RestClient.GetHolidaysAsync(year);
                 }
+
+                // A late answer for a year no longer chosen is dropped; that year's own fetch
+                // fills the list.
+                if (year != nudYear.Value)
+                    return;
 
                 if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
@@ -143,8 +149,9 @@ namespace AgileTimeTrackingCore
                             formMain.HandleCommunicationResult(rest.Result);
 
                             // The new entry is appended to the bound list with the id the server
-                            // returned, instead of fetching the whole year again.
-                            var ret = (System.Collections.Generic.List<PublicHoliday>) lstHolidays.DataSource;
+                            // returned, instead of fetching the whole year again. The list is
+                            // unbound when the year's fetch failed.
+                            var ret = (System.Collections.Generic.List<PublicHoliday>) lstHolidays.DataSource ?? new System.Collections.Generic.List<PublicHoliday>();
 
                             holiday.Id = rest.Data.Id;
                             ret.Add(holiday);

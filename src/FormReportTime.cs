@@ -117,6 +117,8 @@ namespace AgileTimeTrackingCore
                 // No subject is preselected, so Submit stays disabled until one is picked.
                 cmbSubject.SelectedIndex = -1;
             }
+            // Submit is worked out again now that the subject combo is shown or hidden.
+            UpdateUI();
         }
 
         private async void btnRefresh_ClickAsync(object sender, EventArgs e)                        // Project Refresh

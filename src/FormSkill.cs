@@ -6,6 +6,8 @@ namespace AgileTimeTrackingCore;
 public class FormSkill : FixedDialog
 {
     readonly FormMain formMain;
+    // Load runs again when the dialog is shown again after a failed save; it then keeps what was entered.
+    bool loaded;
 
     public long UserId { get; set; }
 
@@ -41,6 +43,7 @@ public class FormSkill : FixedDialog
     {
         try
         {
+            if (loaded) return;
             cmbProject.DataSource = await SyncCode.GetProjects();
             cmbProject.SelectedIndex = -1;
             if (Skill != null)
@@ -50,6 +53,7 @@ public class FormSkill : FixedDialog
                 rbTransfer.Checked = Skill.IsTransfer;
                 nudHours.Value = Math.Max(1, Skill.Duration / 3600);
             }
+            loaded = true;
         }
         catch (Exception ex)
         {

@@ -90,7 +90,8 @@ public partial class FormSkillManagement : Form
                 }
                 formMain.HandleCommunicationResult(apiResult.Result);
 
-                var skills = (List<SkillExtended>)lstPlans.DataSource!;
+                // The list is unbound when its fetch failed.
+                var skills = (List<SkillExtended>?)lstPlans.DataSource ?? new List<SkillExtended>();
                 // Stores the server-assigned id so a later edit or delete of this item targets the
                 // right record.
                 skill!.Id = apiResult.Data!.Id;

@@ -45,7 +45,7 @@ namespace AgileTimeTrackingCore
                 public uint dwTime;
             }
 
-            [DllImport("user32.dll")]
+            [DllImport("user32.dll", SetLastError = true)]
             public static extern bool GetLastInputInfo(ref LastInputInfo plii);
         }
     }

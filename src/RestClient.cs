@@ -63,7 +63,7 @@ public static class RestClient
     /// Sends a POST to {server}/api/v1/{apiName}. When data is given it replaces httpContent. When
     /// data is null, the caller's httpContent is sent, or no body at all.
     /// </summary>
-    public static async Task<RestClient.ApiResult<T>> PostAsync<T>(object? data, string apiName, bool secured = true, HttpContent? httpContent = null, RestClient.Del? code = null, string? serverUrl = null)
+    public static async Task<RestClient.ApiResult<T>> PostAsync<T>(object? data, string apiName, bool secured = true, HttpContent? httpContent = null, RestClient.Del? code = null, string? serverUrl = null, bool isRetry = false)
     {
         RestClient.ApiResult<T> result = new RestClient.ApiResult<T>();
         result.Result = RestClient.CommunicationResultEnum.FailedToConnect;
@@ -103,11 +103,11 @@ public static class RestClient
             {
                 using (HttpResponseMessage response = await httpClient.PostAsync(address, httpContent))
                 {
-                    // The retry callback repeats the call with the same data, httpContent and
-                    // header callback after a successful token refresh. It does not pass
-                    // serverUrl, so the retry goes to the saved ServerURL.
-                    result = await HandleResponse<T>(result, response, secured,
-                      async () => await PostAsync<T>(data, apiName, secured, httpContent, code));
+                    // The retry callback repeats the call with the same data, httpContent, header
+                    // callback and server after a successful token refresh. A 401 to the retry
+                    // refreshes no more: it comes back as BadPassword.
+                    result = await HandleResponse<T>(result, response, secured && !isRetry,
+                      async () => await PostAsync<T>(data, apiName, secured, httpContent, code, serverUrl, true));
                 }
             }
             catch (System.Net.Http.HttpRequestException)
@@ -118,7 +118,7 @@ public static class RestClient
         return result;
     }
 
-    public static async Task<RestClient.ApiResult<T>> GetAsync<T>(string apiName, bool withToken = true, RestClient.Del? code = null, string? serverUrl = null)
+    public static async Task<RestClient.ApiResult<T>> GetAsync<T>(string apiName, bool withToken = true, RestClient.Del? code = null, string? serverUrl = null, bool isRetry = false)
     {
         RestClient.ApiResult<T> result = new RestClient.ApiResult<T>();
         result.Result = RestClient.CommunicationResultEnum.FailedToConnect;
@@ -142,9 +142,9 @@ public static class RestClient
                     using (HttpResponseMessage response = await httpClient.SendAsync(request))
                     {
                         // Same retry pattern as PostAsync. Here withToken both controls the Bearer
-                        // header and allows a refresh on 401.
-                        return await HandleResponse<T>(result, response, withToken,
-                        async () => await GetAsync<T>(apiName, withToken, code));
+                        // header and, on the first try, allows a refresh on 401.
+                        return await HandleResponse<T>(result, response, withToken && !isRetry,
+                        async () => await GetAsync<T>(apiName, withToken, code, serverUrl, true));
                     }
                 }
                 catch (System.Net.Http.HttpRequestException)
@@ -741,8 +741,7 @@ public static class RestClient
 
     public static async Task<ApiResult<NoData>> InitSystemAsync(SetupData data, string serverUrl)
     {
-        // Targets the given address on the first attempt only; a retry after a token refresh goes
-        // to the saved ServerURL.
+        // Targets the given address, a retry after a token refresh too.
         return await PostAsync<NoData>(data, "Setup/InitSystem", true, null, null, serverUrl);
     }
 

@@ -29,12 +29,17 @@ public class AdminWindowsTests(ServerFixture fixture)
                     { UserId = Settings.Default.Id, idProject = projectId, Subject = (transfer ? "Transfer " : "Development ") + Stamp, IsTransfer = transfer, Duration = 7200 }));
             await Press(form, "btnProjectRefresh");
             await Until(() => Select(Get<ComboBox>(form, "cmbProject"), project));
-            Select(Get<ComboBox>(form, "cmbTask"), "Skill Transfer");
-            await Press(form, "btnSubjectRefresh");
-            await Until(() => Select(Get<ComboBox>(form, "cmbSubject"), "Transfer " + Stamp));
             var start = DateTime.Now.AddHours(-3);
             Get<DateTimePicker>(form, "dtpStart").Value = start;
             Get<DateTimePicker>(form, "dtpFinish").Value = start.AddMinutes(90);
+            // A subject is needed only while its combo shows, whichever task was chosen before.
+            foreach (var (taskType, submit) in new[] { ("Skill Transfer", false), ("Other", true), ("Skill Transfer", false) })
+            {
+                Select(Get<ComboBox>(form, "cmbTask"), taskType);
+                Assert.Equal(submit, Get<Button>(form, "btnSubmit").Enabled);
+            }
+            await Press(form, "btnSubjectRefresh");
+            await Until(() => Select(Get<ComboBox>(form, "cmbSubject"), "Transfer " + Stamp));
             await Press(form, "btnSubmit");
             await Until(() => !form.Visible);
 
@@ -151,6 +156,15 @@ public class AdminWindowsTests(ServerFixture fixture)
             Get<TextBox>(dialog, "txtSubject").Text = plan;
             Get<RadioButton>(dialog, "rbTransfer").Checked = true;
             Get<NumericUpDown>(dialog, "nudHours").Value = 3;
+            // With the server unreachable the save fails, and the dialog comes back with what was entered.
+            Settings.Default.ServerURL = "http://127.0.0.1:1";
+            await Press(dialog, "btnOK");
+            await Until(() => Ui.Messages.Contains("The server can't be reached.") && dialog.Visible);
+            await Task.Delay(500); // time for the shown-again dialog's Load
+            Settings.Default.ServerURL = fixture.Server.Url;
+            Assert.Equal((project, plan, true, 3m), (Get<ComboBox>(dialog, "cmbProject").Text, Get<TextBox>(dialog, "txtSubject").Text,
+                Get<RadioButton>(dialog, "rbTransfer").Checked, Get<NumericUpDown>(dialog, "nudHours").Value));
+            Ui.Messages.Clear();
             await Press(dialog, "btnOK");
             await Until(() => Select(plans, plan));
             Get<CheckBox>(form, "chkTransfer").Checked = false;

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 using AgileTimeTrackingCore.Properties;
 using Shared;
 
@@ -37,6 +38,34 @@ public class TrackingTests(ServerFixture fixture)
         Assert.Single((await RestClient.GetTasksAsync(null, null, null, null, projectId, null, null, null)).Data!);
 
     static void Xdotool(string arguments) => Process.Start("xdotool", arguments)!.WaitForExit();
+
+    /// <summary>A server on a free loopback port that renews every token but refuses every other call with 401.</summary>
+    static HttpListener RefusingServer(out string url)
+    {
+        var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+        port.Start();
+        url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
+        port.Stop();
+        var listener = new HttpListener();
+        listener.Prefixes.Add(url + "/");
+        listener.Start();
+        _ = Task.Run(async () =>
+        {
+            while (listener.IsListening)
+            {
+                var context = await listener.GetContextAsync();
+                if (context.Request.Url.AbsolutePath.EndsWith("/AppUsers/RequestAccessToken"))
+                {
+                    byte[] body = System.Text.Encoding.UTF8.GetBytes(Support.Serialize(new AuthenticationPacket { AccessToken = "renewed", IsAdmin = true, Id = Settings.Default.Id }));
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                }
+                else
+                    context.Response.StatusCode = 401;
+                context.Response.Close();
+            }
+        });
+        return listener;
+    }
 
 
     /// <summary>J4 and J7: a task started and stopped in the main window reaches the server with its time and screenshot.</summary>
@@ -139,6 +168,15 @@ public class TrackingTests(ServerFixture fixture)
             Assert.Empty(DAL.GetPendingTasks());
             Assert.Equal(2, (await RestClient.GetTasksAsync(null, null, null, null, project.Id, null, null, null)).Data!.Count);
             Assert.Empty(FormMain.GetConflicts());
+
+            // A token that is still refused once renewed ends the call, which asks for the sign-in again.
+            using (RefusingServer(out string url))
+            {
+                Settings.Default.ServerURL = url;
+                var call = RestClient.GetUsersAsync();
+                Assert.Same(call, await Task.WhenAny(call, Task.Delay(10000)));
+                Assert.Equal(RestClient.CommunicationResultEnum.BadPassword, call.Result.Result);
+            }
         }, form =>
         {
             SignInAsAdmin(form, server);
