@@ -14,12 +14,19 @@ public sealed class ServerStandIn : IDisposable
     readonly Process process;
     public string Url { get; }
 
-    public ServerStandIn(int tokenLifetimeSeconds = 3600)
+    /// <summary>A free loopback port.</summary>
+    public static int FreePort()
     {
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
         listener.Stop();
+        return port;
+    }
+
+    public ServerStandIn(int tokenLifetimeSeconds = 3600)
+    {
+        int port = FreePort();
         Url = $"http://127.0.0.1:{port}";
 
         string dll = Environment.GetEnvironmentVariable("SERVER_STAND_IN")

@@ -42,10 +42,7 @@ public class TrackingTests(ServerFixture fixture)
     /// <summary>A server on a free loopback port that renews every token but refuses every other call with 401.</summary>
     static HttpListener RefusingServer(out string url)
     {
-        var port = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-        port.Start();
-        url = "http://127.0.0.1:" + ((IPEndPoint)port.LocalEndpoint).Port;
-        port.Stop();
+        url = "http://127.0.0.1:" + ServerStandIn.FreePort();
         var listener = new HttpListener();
         listener.Prefixes.Add(url + "/");
         listener.Start();
