@@ -1,5 +1,4 @@
 using Serilog;
-using SharedCode = AgileTimeTrackingCore.SharedCode;
 
 
 namespace AgileTimeTrackingCore

@@ -2,7 +2,7 @@ namespace AgileTimeTrackingCore
 {
     partial class FormScreenViewer
     {
-        private System.ComponentModel.IContainer? components = null;
+        private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Button btnCancel;
         private System.Windows.Forms.Button btnOK;
         public System.Windows.Forms.ListBox lstScreens;
