@@ -57,13 +57,13 @@ public static class RestClient
     /// Runs after the default headers and Authorization are set, so it can add extra headers such
     /// as the image metadata.
     /// </summary>
-    public delegate void Del(HttpClient client);
+    public delegate void ClientSetup(HttpClient client);
 
     /// <summary>
     /// Sends a POST to {server}/api/v1/{apiName}. When data is given it replaces httpContent. When
     /// data is null, the caller's httpContent is sent, or no body at all.
     /// </summary>
-    public static async Task<RestClient.ApiResult<T>> PostAsync<T>(object? data, string apiName, bool secured = true, HttpContent? httpContent = null, RestClient.Del? code = null, string? serverUrl = null, bool isRetry = false)
+    public static async Task<RestClient.ApiResult<T>> PostAsync<T>(object? data, string apiName, bool secured = true, HttpContent? httpContent = null, RestClient.ClientSetup? clientSetup = null, string? serverUrl = null, bool isRetry = false)
     {
         RestClient.ApiResult<T> result = new RestClient.ApiResult<T>();
         result.Result = RestClient.CommunicationResultEnum.FailedToConnect;
@@ -73,8 +73,8 @@ public static class RestClient
             string js;
             // A string is sent as it is, not JSON-serialized, so ActivateAsync posts the raw key
             // text rather than a quoted JSON string.
-            if (data is string)
-                js = (string)data;
+            if (data is string text)
+                js = text;
             else
                 js = Support.Serialize(data);
 
@@ -96,9 +96,9 @@ public static class RestClient
             }
 
             // serverUrl lets setup calls reach a server that has not been saved in settings yet.
-            string address = ((serverUrl != null) ? serverUrl : Properties.Settings.Default.ServerURL) + "/api/v1/" + apiName;
+            string address = ((serverUrl != null) ? serverUrl : Properties.Settings.Default.ServerURL) + "/api/" + API_VERSION + "/" + apiName;
 
-            if (code != null) code(httpClient);
+            if (clientSetup != null) clientSetup(httpClient);
             try
             {
                 using (HttpResponseMessage response = await httpClient.PostAsync(address, httpContent))
@@ -107,7 +107,7 @@ public static class RestClient
                     // callback and server after a successful token refresh. A 401 to the retry
                     // refreshes no more: it comes back as BadPassword.
                     result = await HandleResponse<T>(result, response, secured && !isRetry,
-                      async () => await PostAsync<T>(data, apiName, secured, httpContent, code, serverUrl, true));
+                      async () => await PostAsync<T>(data, apiName, secured, httpContent, clientSetup, serverUrl, true));
                 }
             }
             catch (System.Net.Http.HttpRequestException)
@@ -118,7 +118,7 @@ public static class RestClient
         return result;
     }
 
-    public static async Task<RestClient.ApiResult<T>> GetAsync<T>(string apiName, bool withToken = true, RestClient.Del? code = null, string? serverUrl = null, bool isRetry = false)
+    public static async Task<RestClient.ApiResult<T>> GetAsync<T>(string apiName, bool withToken = true, RestClient.ClientSetup? clientSetup = null, string? serverUrl = null, bool isRetry = false)
     {
         RestClient.ApiResult<T> result = new RestClient.ApiResult<T>();
         result.Result = RestClient.CommunicationResultEnum.FailedToConnect;
@@ -130,11 +130,11 @@ public static class RestClient
                 httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", Properties.Settings.Default.AuthToken);
             }
 
-            if (code != null) code(httpClient);
+            if (clientSetup != null) clientSetup(httpClient);
 
             using (var request = new HttpRequestMessage())
             {
-                string address = ((serverUrl != null) ? serverUrl : Properties.Settings.Default.ServerURL) + "/api/v1/" + apiName;
+                string address = ((serverUrl != null) ? serverUrl : Properties.Settings.Default.ServerURL) + "/api/" + API_VERSION + "/" + apiName;
                 request.RequestUri = new Uri(address);
                 request.Method = HttpMethod.Get;
                 try
@@ -144,7 +144,7 @@ public static class RestClient
                         // Same retry pattern as PostAsync. Here withToken both controls the Bearer
                         // header and, on the first try, allows a refresh on 401.
                         return await HandleResponse<T>(result, response, withToken && !isRetry,
-                        async () => await GetAsync<T>(apiName, withToken, code, serverUrl, true));
+                        async () => await GetAsync<T>(apiName, withToken, clientSetup, serverUrl, true));
                     }
                 }
                 catch (System.Net.Http.HttpRequestException)
@@ -160,7 +160,7 @@ public static class RestClient
     /// Maps an HTTP response to a CommunicationResultEnum. On a 401 with a token it refreshes the
     /// token and returns the result of the retried call instead of this one.
     /// </summary>
-    private static async Task<RestClient.ApiResult<T>> HandleResponse<T>(RestClient.ApiResult<T> result, System.Net.Http.HttpResponseMessage response, bool withToken, Func<Task<RestClient.ApiResult<T>>> code)
+    private static async Task<RestClient.ApiResult<T>> HandleResponse<T>(RestClient.ApiResult<T> result, System.Net.Http.HttpResponseMessage response, bool withToken, Func<Task<RestClient.ApiResult<T>>> retry)
     {
         if (response.IsSuccessStatusCode)
         {
@@ -178,20 +178,20 @@ public static class RestClient
             {
                 // The refresh itself uses GetAsync with withToken = false, so a 401 during the
                 // refresh comes back as BadPassword and does not refresh again.
-                var txres = await RefreshAuthTokenAsync();
+                var refreshResult = await RefreshAuthTokenAsync();
 
-                if (txres.Result == RestClient.CommunicationResultEnum.OK)
+                if (refreshResult.Result == RestClient.CommunicationResultEnum.OK)
 
                 {
-                    return await code();
+                    return await retry();
                 }
-                else if (txres.Result == CommunicationResultEnum.BadRequest)
+                else if (refreshResult.Result == CommunicationResultEnum.BadRequest)
                 {
                     result.Result = RestClient.CommunicationResultEnum.InvalidRefreshToken;
                 }
                 else
                 {
-                    result.Result = txres.Result;
+                    result.Result = refreshResult.Result;
                 }
             }
             else
