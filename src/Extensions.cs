@@ -10,9 +10,8 @@ namespace AgileTimeTrackingCore
       {
         // Items that are not ImbeddedImage are skipped, so a mixed or empty list draws nothing
         // extra.
-        if (m is ImbeddedImage)
+        if (m is ImbeddedImage p)
         {
-          ImbeddedImage p = (ImbeddedImage)Convert.ChangeType(m, typeof(ImbeddedImage));
           // Drawn at the image's own pixel size, without scaling to the page or margins.
           g.DrawImage(p.theImage, new Rectangle(p.upperleft(pagewidth, pageheight, margins), new Size(p.theImage.Width, p.theImage.Height)));
         }

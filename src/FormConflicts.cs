@@ -85,8 +85,7 @@ namespace AgileTimeTrackingCore
             var row = dgConflicts.Rows[e.RowIndex];
             // Members are resolved at runtime through dynamic, so the bound item must expose
             // TaskType and Start, or formatting throws.
-            dynamic task = dgConflicts.Rows[e.RowIndex].DataBoundItem;
-            DataGridViewCell cell = row.Cells[e.ColumnIndex];
+            dynamic task = row.DataBoundItem;
 
             var columnName = dgConflicts.Columns[e.ColumnIndex].Name;
 

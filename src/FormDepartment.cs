@@ -14,7 +14,6 @@ namespace AgileTimeTrackingCore
         private Button btnSubmit;
         private Label label1;
         public TextBox txtName;
-        private TextBox textBox1;
 
         public FormDepartment()
         {

@@ -155,7 +155,7 @@ namespace AgileTimeTrackingCore
                 if (rowIdsToProcess.Count > 0)
                 {
                     RestClient.ApiResult<NoData> apiResult;
-                    using (var w = new CursorWait(this))
+                    using (new CursorWait(this))
                     {
                         apiResult =
                             isApprove ?
@@ -278,7 +278,7 @@ namespace AgileTimeTrackingCore
                 choice = frm.ShowApproveDialog(this, new[] { SharedCode.ActionDialogButtons.Revoke });
             }
             RestClient.ApiResult<NoData> result = null;
-            using (var w = new CursorWait(this))
+            using (new CursorWait(this))
             {
                 // Any choice other than Revoke returns inside the using block, with no call made
                 // and the row unchanged.
@@ -317,7 +317,7 @@ namespace AgileTimeTrackingCore
             {
                 var choice = frm.ShowApproveDialog(this, new[] { SharedCode.ActionDialogButtons.Withdraw });
                 RestClient.ApiResult<NoData> result = null;
-                using (var w = new CursorWait(this))
+                using (new CursorWait(this))
                 {
                     // Any choice other than Withdraw returns without a call.
                     if (choice == SharedCode.ActionDialogButtons.Withdraw)
@@ -356,7 +356,7 @@ namespace AgileTimeTrackingCore
                 // rejection.
                 if (choice == SharedCode.ActionDialogButtons.Cancel) { return; }
                 RestClient.ApiResult<NoData> result;
-                using (var w = new CursorWait(this))
+                using (new CursorWait(this))
                 {
                     result =
                     choice == SharedCode.ActionDialogButtons.Approve ?
@@ -398,8 +398,7 @@ namespace AgileTimeTrackingCore
             // The header row has index -1 and no bound item.
             if (e.RowIndex < 0) { return; }
             var row = dgReport.Rows[e.RowIndex];
-            var cell = dgReport.Rows[e.RowIndex].Cells[e.ColumnIndex];
-            var task = (Leave)dgReport.Rows[e.RowIndex].DataBoundItem;
+            var task = (Leave)row.DataBoundItem;
             var columnName = dgReport.Columns[e.ColumnIndex].Name;
             switch (columnName)
             {

@@ -182,7 +182,7 @@ public partial class FormProjectManagement : Form
         await SafeGetProjectsAsync();
     }
 
-    private async void FormProjectManagement_FormClosed(object sender, FormClosedEventArgs e)
+    private void FormProjectManagement_FormClosed(object sender, FormClosedEventArgs e)
     {
     }
 }

@@ -15,16 +15,15 @@ namespace AgileTimeTrackingCore
             try
             {
                 var task = (Shared.TaskType)cmbTask.SelectedItem;
-               
-                Shared.Skill? skill = null;
-                     // A subject is sent only while its combo is shown.
-                     skill =  cmbSubject.Visible ? (Shared.Skill)cmbSubject.SelectedItem : null;
-                
+
+                // A subject is sent only while its combo is shown.
+                Shared.Skill? skill = cmbSubject.Visible ? (Shared.Skill)cmbSubject.SelectedItem : null;
+
                 DAL.AddManualTask(
                     (Shared.Project)cmbProject.SelectedItem,
                     task,
                     dtpStart.Value,
-                    (Int64)Math.Round(((dtpFinish.Value - dtpStart.Value)).TotalSeconds),
+                    (long)Math.Round((dtpFinish.Value - dtpStart.Value).TotalSeconds),
                     txtMemo.Text.Trim() == "" ? null : txtMemo.Text.Trim(),
                     skill
                 );
@@ -67,7 +66,7 @@ namespace AgileTimeTrackingCore
         {
             // Needs a task, at least one minute, and a subject when that combo shows; memo is
             // optional.
-            btnSubmit.Enabled = (cmbTask.SelectedIndex > -1 && (dtpFinish.Value - dtpStart.Value).TotalMinutes >= 1) && (!cmbSubject.Visible ? true : cmbSubject.SelectedIndex > -1);
+            btnSubmit.Enabled = (cmbTask.SelectedIndex > -1 && (dtpFinish.Value - dtpStart.Value).TotalMinutes >= 1) && (!cmbSubject.Visible || cmbSubject.SelectedIndex > -1);
         }
 
         private void cmbTask_SelectedIndexChanged(object sender, EventArgs e)
@@ -147,9 +146,9 @@ namespace AgileTimeTrackingCore
         {
             try
             {
-                var Skills = await SyncCode.GetSkills(((Shared.TaskType)cmbTask.SelectedItem).Id == 7);
+                var skills = await SyncCode.GetSkills(((Shared.TaskType)cmbTask.SelectedItem).Id == 7);
 
-                cmbSubject.DataSource = Skills;
+                cmbSubject.DataSource = skills;
                 cmbSubject.SelectedIndex = -1;
             }
             catch { }

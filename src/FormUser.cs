@@ -98,14 +98,12 @@ namespace AgileTimeTrackingCore
             user.IsSysAdmin = chkAdmin.Checked;
             user.Password = txtPassword.Text.Trim();
 
-            long? iDManager = Id_Manager;
-
-            if (iDManager == null)
+            if (Id_Manager == null)
             {
                 return;
             }
 
-            User.IdManager = iDManager.Value;
+            User.IdManager = Id_Manager.Value;
         }
 
 

@@ -18,9 +18,7 @@ namespace AgileTimeTrackingCore
                 // Both tick counts wrap after about 49.7 days, so the subtraction is done
                 // unchecked on uint; e.g. a tick of 5 minus an input time of 4294967290 still
                 // yields 11 ms.
-                TimeSpan timeSinceLastInput = TimeSpan.FromMilliseconds(unchecked((uint)Environment.TickCount - lastInput.dwTime));
-
-                return timeSinceLastInput;
+                return TimeSpan.FromMilliseconds(unchecked((uint)Environment.TickCount - lastInput.dwTime));
             }
             else
                 throw new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error());
@@ -32,7 +30,7 @@ namespace AgileTimeTrackingCore
 
             // Derived from the current wall clock, so the result shifts if the system clock
             // changes.
-            return (DateTimeOffset.Now.Subtract(timeIdle));
+            return DateTimeOffset.Now.Subtract(timeIdle);
         }
 
         private static class NativeMethods

@@ -1,4 +1,3 @@
-using AgileTimeTrackingCore;
 using System;
 using System.IO;
 using System.Windows.Forms;
