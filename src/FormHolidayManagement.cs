@@ -242,7 +242,7 @@ namespace AgileTimeTrackingCore
 
         // --------------------------------------------------------------------------
 
-        private async void btnCopyTo_Click(object sender, EventArgs e)
+        private async void btnCopyAll_Click(object sender, EventArgs e)
         {
             try
             {
@@ -406,7 +406,7 @@ namespace AgileTimeTrackingCore
             btnCopyAll.TabIndex = 6;
             btnCopyAll.Text = "C&opy All";
             btnCopyAll.UseVisualStyleBackColor = true;
-            btnCopyAll.Click += new EventHandler(btnCopyTo_Click);
+            btnCopyAll.Click += new EventHandler(btnCopyAll_Click);
 
             btnRevoke.Enabled = false;
             btnRevoke.Image = (Image)resources.GetObject("btnRevoke.Image");

@@ -182,19 +182,19 @@ namespace AgileTimeTrackingCore
         {
             try
             {
-                // Holds seconds, not hours: 8 h 30 min gives 8*3600 + 30*60 = 30600.
-                decimal hours = nudHours.Value * 60 * 60 + nudMinutes.Value * 60;
+                // 8 h 30 min gives 8*3600 + 30*60 = 30600 seconds.
+                decimal seconds = nudHours.Value * 60 * 60 + nudMinutes.Value * 60;
 
                 RestClient.ApiResult<NoData> res;
                 using (new CursorWait(this))
                 {
-                    res = await RestClient.SetWorkingSecondsPerDay((int)hours);
+                    res = await RestClient.SetWorkingSecondsPerDay((int)seconds);
                 }
                 if (res.Result == RestClient.CommunicationResultEnum.OK)
                 {
                     formMain.HandleCommunicationResult(res.Result);
 
-                    Properties.Settings.Default.WorkingSecondsPerDay = (int)hours;
+                    Properties.Settings.Default.WorkingSecondsPerDay = (int)seconds;
                     Properties.Settings.Default.Save();
 
                     btnSaveWorkingHours.Enabled = false;
