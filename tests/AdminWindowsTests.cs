@@ -11,7 +11,7 @@ public class AdminWindowsTests(ServerFixture fixture)
     static readonly string Stamp = DateTime.Now.Ticks.ToString();
     const System.Reflection.BindingFlags Private = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
 
-    /// <summary>J5: time on a skill transfer plan is reported with projects and plans refreshed from the server, stored, then sent.</summary>
+    /// <summary>Time on a skill transfer plan is reported with projects and plans refreshed from the server, stored, then sent.</summary>
     [Fact]
     public void ReportedTimeIsStoredThenSent()
     {
@@ -54,7 +54,7 @@ public class AdminWindowsTests(ServerFixture fixture)
     }
 
     /// <summary>
-    /// J8: a department is added and renamed; a user with a manager found by search is added to it (after a refused user
+    /// A department is added and renamed; a user with a manager found by search is added to it (after a refused user
     /// id, with the start date entered), disabled (then listed only without "Enabled Only") and deleted; then the
     /// department is deleted, on the server and locally.
     /// </summary>
@@ -132,7 +132,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         NoErrorShown();
     }
 
-    /// <summary>J9: the admin's skill transfer plan is added (hidden by the development filter), edited and deleted, on the server.</summary>
+    /// <summary>The admin's skill transfer plan is added (hidden by the development filter), edited and deleted, on the server.</summary>
     [Fact]
     public void SkillPlansAreAddedFilteredEditedAndDeleted()
     {
@@ -190,7 +190,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         NoErrorShown();
     }
 
-    /// <summary>J10: a project is added, disabled (then listed only without "Enabled Only") and deleted, on the server.</summary>
+    /// <summary>A project is added, disabled (then listed only without "Enabled Only") and deleted, on the server.</summary>
     [Fact]
     public void ProjectsAreAddedDisabledAndDeleted()
     {
@@ -226,7 +226,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         NoErrorShown();
     }
 
-    /// <summary>J11: a holiday of three days is added to the shown year, seen read-only with its finish, copied alone and with all to later years, then revoked.</summary>
+    /// <summary>A holiday of three days is added to the shown year, seen read-only with its finish, copied alone and with all to later years, then revoked.</summary>
     [Fact]
     public void HolidaysAreAddedCopiedAndRevoked()
     {
@@ -272,7 +272,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         NoErrorShown();
     }
 
-    /// <summary>J15: the settings show the server's values; each Save sends its value to the server and keeps it in the settings.</summary>
+    /// <summary>The settings show the server's values; each Save sends its value to the server and keeps it in the settings.</summary>
     [Fact]
     public void SettingsLoadFromServerAndSaveEachValue()
     {
@@ -316,7 +316,7 @@ public class AdminWindowsTests(ServerFixture fixture)
         }
     }
 
-    /// <summary>J18: closing the main window hides it with a balloon hint; clicking the tray icon brings it back.</summary>
+    /// <summary>Closing the main window hides it with a balloon hint; clicking the tray icon brings it back.</summary>
     [Fact]
     public void TrayIconBringsTheHiddenMainWindowBack()
     {

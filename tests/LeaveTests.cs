@@ -35,7 +35,7 @@ public class LeaveTests
             .Invoke(report, [grid, new DataGridViewCellEventArgs(grid.Columns["colAction"].Index, row)]);
     }
 
-    /// <summary>J6: a short leave longer than the setting is refused; a shorter one is stored, then sent to the server.</summary>
+    /// <summary>A short leave longer than the setting is refused; a shorter one is stored, then sent to the server.</summary>
     [Fact]
     public void RequestedLeaveIsSentAndTooLongShortLeaveRefused()
     {
@@ -73,7 +73,7 @@ public class LeaveTests
     }
 
     /// <summary>
-    /// J12: the user withdraws one of two requests in their own report; their manager sees the other among the requests to
+    /// The user withdraws one of two requests in their own report; their manager sees the other among the requests to
     /// approve and approves all, which leaves the manager's own request pending; the user then sees theirs approved.
     /// </summary>
     [Fact]

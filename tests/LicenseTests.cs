@@ -5,7 +5,7 @@ namespace AgileTimeTrackingCore.Tests;
 [Collection("server")]
 public class LicenseTests(ServerFixture fixture)
 {
-    /// <summary>J17: the licence window shows the state; the stand-in refuses a key and a deactivation, and the window shows each refusal.</summary>
+    /// <summary>The licence window shows the state; the stand-in refuses a key and a deactivation, and the window shows each refusal.</summary>
     [Fact]
     public void LicenceWindowShowsStateAndRefusals()
     {

@@ -6,7 +6,7 @@ namespace AgileTimeTrackingCore.Tests;
 [Collection("server")]
 public class SetupTests
 {
-    /// <summary>J3: a new server is set up from the sign-in dialog, after which the sign-in is preset to admin; a second setup is refused.</summary>
+    /// <summary>A new server is set up from the sign-in dialog, after which the sign-in is preset to admin; a second setup is refused.</summary>
     [Fact]
     public void SetupFromSignInDialogCreatesAdmin()
     {

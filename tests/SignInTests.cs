@@ -7,7 +7,7 @@ namespace AgileTimeTrackingCore.Tests;
 [Collection("server")]
 public class SignInTests(ServerFixture fixture)
 {
-    /// <summary>J2: a wrong password is refused and asked again; the right one signs in and opens the encrypted database.</summary>
+    /// <summary>A wrong password is refused and asked again; the right one signs in and opens the encrypted database.</summary>
     [Fact]
     public void SignInRefusesWrongPasswordThenOpensTheEncryptedDatabase()
     {

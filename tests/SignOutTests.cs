@@ -6,7 +6,7 @@ namespace AgileTimeTrackingCore.Tests;
 public class SignOutTests(ServerFixture fixture)
 {
     /// <summary>
-    /// J16: signing out drops the token and asks for the sign-in again; a password change refuses a
+    /// Signing out drops the token and asks for the sign-in again; a password change refuses a
     /// wrong old password, then keeps the new token, and only the new password signs in.
     /// </summary>
     [Fact]
@@ -14,7 +14,7 @@ public class SignOutTests(ServerFixture fixture)
     {
         Settings.Default.ServerURL = fixture.Server.Url;
         StatisticsTests.UseToken("admin", ServerStandIn.AdminPassword);
-        StatisticsTests.AddUser("j16-user", "J16 User", RestClient.GetDepartmentsAsync().Result.Data!.First().Id);
+        StatisticsTests.AddUser("signout-user", "Signout User", RestClient.GetDepartmentsAsync().Result.Data!.First().Id);
 
         int signIns = 0;
         string oldToken = "";
@@ -32,7 +32,7 @@ public class SignOutTests(ServerFixture fixture)
             // Posted, since the dialog it opens runs its own message loop.
             SynchronizationContext.Current!.Post(_ => item.PerformClick(), null);
             await Ui.Until(() => Ui.Messages.Count == 1 && change!.Enabled);
-            SignInTests.Control(change!, "txtOldPassword").Text = "j16-user-pass";
+            SignInTests.Control(change!, "txtOldPassword").Text = "signout-user-pass";
             SignInTests.Click(change!, "btnOK");
             await Ui.Until(() => !change!.Visible);
         }, form =>
@@ -40,13 +40,13 @@ public class SignOutTests(ServerFixture fixture)
             if (form is FormCredentials credentials)
             {
                 signIns++;
-                SignInTests.SignIn(credentials, "j16-user", "j16-user-pass", Settings.Default.ServerURL);
+                SignInTests.SignIn(credentials, "signout-user", "signout-user-pass", Settings.Default.ServerURL);
             }
             else if (form is FormChangePassword)
             {
                 change = (FormChangePassword)form;
                 SignInTests.Control(form, "txtOldPassword").Text = "wrong-pass";
-                SignInTests.Control(form, "txtNewPassword").Text = SignInTests.Control(form, "txtRepeat").Text = "j16-new-pass";
+                SignInTests.Control(form, "txtNewPassword").Text = SignInTests.Control(form, "txtRepeat").Text = "signout-new-pass";
                 SignInTests.Click(form, "btnOK");
             }
         });
@@ -56,7 +56,7 @@ public class SignOutTests(ServerFixture fixture)
         Assert.Equal(RestClient.CommunicationResultEnum.OK, RestClient.GetLicenseAsync().Result.Result);
         Settings.Default.AuthToken = oldToken;
         Assert.Equal(RestClient.CommunicationResultEnum.InvalidRefreshToken, RestClient.GetLicenseAsync().Result.Result);
-        Assert.Equal(RestClient.CommunicationResultEnum.BadPassword, RestClient.LoginAsync("j16-user", "j16-user-pass").Result.Result);
-        Assert.Equal(RestClient.CommunicationResultEnum.OK, RestClient.LoginAsync("j16-user", "j16-new-pass").Result.Result);
+        Assert.Equal(RestClient.CommunicationResultEnum.BadPassword, RestClient.LoginAsync("signout-user", "signout-user-pass").Result.Result);
+        Assert.Equal(RestClient.CommunicationResultEnum.OK, RestClient.LoginAsync("signout-user", "signout-new-pass").Result.Result);
     }
 }

@@ -17,7 +17,7 @@ public class StartTests
         return output;
     }
 
-    /// <summary>J1: the program makes its shortcut and log, shows the splash, then the main window asks for the sign-in.</summary>
+    /// <summary>The program makes its shortcut and log, shows the splash, then the main window asks for the sign-in.</summary>
     [Fact]
     public void ProgramStartsWithSplashThenAsksForSignIn()
     {

@@ -6,19 +6,19 @@ namespace AgileTimeTrackingCore.Tests;
 [Collection("server")]
 public class StatisticsTests(ServerFixture fixture)
 {
-    /// <summary>J14: tasks sent by two users add up per user and project, then per project, in the statistics window.</summary>
+    /// <summary>Tasks sent by two users add up per user and project, then per project, in the statistics window.</summary>
     [Fact]
     public void StatisticsAddUpTasksOfTwoUsers()
     {
         Settings.Default.ServerURL = fixture.Server.Url;
         UseToken("admin", ServerStandIn.AdminPassword);
-        int department = RestClient.AddDepartmentAsync(new Department(0, "J14 Dept")).Result.Data!.Id;
-        long alpha = RestClient.AddProjectAsync(new ProjectExtended { Name = "J14 Alpha", IsEnabled = true }).Result.Data!.Id;
-        long beta = RestClient.AddProjectAsync(new ProjectExtended { Name = "J14 Beta", IsEnabled = true }).Result.Data!.Id;
-        AddUser("j14-ann", "J14 Ann", department);
-        AddUser("j14-bob", "J14 Bob", department);
-        PostTasks("j14-ann", (alpha, 3600), (alpha, 1800), (beta, 7200));
-        PostTasks("j14-bob", (alpha, 3600));
+        int department = RestClient.AddDepartmentAsync(new Department(0, "Stats Dept")).Result.Data!.Id;
+        long alpha = RestClient.AddProjectAsync(new ProjectExtended { Name = "Stats Alpha", IsEnabled = true }).Result.Data!.Id;
+        long beta = RestClient.AddProjectAsync(new ProjectExtended { Name = "Stats Beta", IsEnabled = true }).Result.Data!.Id;
+        AddUser("stats-ann", "Stats Ann", department);
+        AddUser("stats-bob", "Stats Bob", department);
+        PostTasks("stats-ann", (alpha, 3600), (alpha, 1800), (beta, 7200));
+        PostTasks("stats-bob", (alpha, 3600));
 
         var shown = new List<string>();
         Ui.Run(async () =>
@@ -29,7 +29,7 @@ public class StatisticsTests(ServerFixture fixture)
             form.Show();
             var departments = (ComboBox)SignInTests.Control(form, "cmbDepartment");
             await Ui.Until(() => departments.Items.Count > 1);
-            departments.SelectedIndex = departments.FindStringExact("J14 Dept");
+            departments.SelectedIndex = departments.FindStringExact("Stats Dept");
             shown.AddRange(await RefreshAsync(form));
             ((CheckBox)SignInTests.Control(form, "chkGroupByName")).Checked = false;
             shown.AddRange(await RefreshAsync(form));
@@ -38,7 +38,7 @@ public class StatisticsTests(ServerFixture fixture)
             if (form is FormCredentials credentials) SignInTests.SignIn(credentials, "admin", ServerStandIn.AdminPassword, Settings.Default.ServerURL);
         });
 
-        Assert.Equal(["J14 Ann|J14 Alpha||1.5", "J14 Ann|J14 Beta||2", "J14 Bob|J14 Alpha||1", "|J14 Alpha||2.5", "|J14 Beta||2"], shown);
+        Assert.Equal(["Stats Ann|Stats Alpha||1.5", "Stats Ann|Stats Beta||2", "Stats Bob|Stats Alpha||1", "|Stats Alpha||2.5", "|Stats Beta||2"], shown);
     }
 
     static async Task<string[]> RefreshAsync(Form form)

@@ -7,7 +7,7 @@ namespace AgileTimeTrackingCore.Tests;
 [Collection("server")]
 public class TaskReportTests
 {
-    /// <summary>J13: a managed user's manual task shows in the manager's report and is approved for the time the manager allows; the tracked task's screenshots are fetched one by one in the viewer.</summary>
+    /// <summary>A managed user's manual task shows in the manager's report and is approved for the time the manager allows; the tracked task's screenshots are fetched one by one in the viewer.</summary>
     [Fact]
     public void ManagerApprovesReportedTaskAndViewsScreenshots()
     {
@@ -17,8 +17,8 @@ public class TaskReportTests
         Ui.Run(async () =>
         {
             using var main = new FormMain();
-            var project = await SetUpAsync(main, "j13");
-            await SignInAsync(main, "j13-w");
+            var project = await SetUpAsync(main, "approval");
+            await SignInAsync(main, "approval-w");
             DAL.RefreshProjects([project]);
             DAL.AddManualTask(project, Constants.ListOfTasks[0], DateTime.Now.AddHours(-3), 3600, "manual", null);
             long tracked = DAL.BeginTask(project, Constants.ListOfTasks[1], "tracked", null);
@@ -26,9 +26,9 @@ public class TaskReportTests
             DAL.EndTask(tracked, 600);
             await main.SendPendingAsync();
 
-            await SignInAsync(main, "j13-m");
+            await SignInAsync(main, "approval-m");
             await FormTaskReport.ShowAsync(main, true);
-            manual = (await RestClient.GetTasksAsync(null, null, null, null, null, null, null, null)).Data!.Single(x => x.Name == "j13 worker" && x.Memo == "manual");
+            manual = (await RestClient.GetTasksAsync(null, null, null, null, null, null, null, null)).Data!.Single(x => x.Name == "approval worker" && x.Memo == "manual");
         }, form =>
         {
             if (form is FormTaskReport report) _ = ActAsync(report, async grid =>
@@ -60,7 +60,7 @@ public class TaskReportTests
 
         Assert.Equal((byte)ApprovalStatus.Approved, manual!.Status);
         Assert.Equal(1800, manual.ApprovedDuration);
-        Assert.Equal("j13 manager", manual.ApprovedBy);
+        Assert.Equal("approval manager", manual.ApprovedBy);
         Assert.Equal([new Size(40, 30), new Size(64, 48)], shown);
     }
 

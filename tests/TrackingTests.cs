@@ -65,7 +65,7 @@ public class TrackingTests(ServerFixture fixture)
     }
 
 
-    /// <summary>J4 and J7: a task started and stopped in the main window reaches the server with its time and screenshot.</summary>
+    /// <summary>A task started and stopped in the main window reaches the server with its time and screenshot.</summary>
     [Fact]
     public void TrackedTaskReachesServerWithScreenshots()
     {
@@ -138,7 +138,7 @@ public class TrackingTests(ServerFixture fixture)
     }
 
     /// <summary>
-    /// J7: a task the server already has is kept as a conflict and shown, and Clear empties the list;
+    /// A task the server already has is kept as a conflict and shown, and Clear empties the list;
     /// with the server unreachable everything waits; an expired token is renewed on the way.
     /// </summary>
     [Fact]
