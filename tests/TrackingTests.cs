@@ -120,10 +120,10 @@ public class TrackingTests(ServerFixture fixture)
         {
             using var main = await ShowMainAsync();
             Settings.Default.IsTimeBoxingEnabled = true;
-            var project = await ChooseAsync(main, 6);
+            // A task type with no subject first, so the plans are loaded once, with the new one.
+            var project = await ChooseAsync(main, 1);
             var plan = new SkillExtended { UserId = Settings.Default.Id, Subject = "Boxed", idProject = project.Id, Duration = 2 };
             Assert.Equal(RestClient.CommunicationResultEnum.OK, (await RestClient.AddSkillAsync(plan)).Result);
-            main.cmbTask.SelectedIndex = -1;
             main.cmbTask.SelectedItem = Constants.ListOfTasks.Single(x => x.Id == 6);
             await Ui.Until(() => main.cmbSubject.Items.Count > 0);
             main.cmbSubject.SelectedIndex = 0;
