@@ -64,7 +64,6 @@ public class TrackingTests(ServerFixture fixture)
         return listener;
     }
 
-
     /// <summary>A task started and stopped in the main window reaches the server with its time and screenshot.</summary>
     [Fact]
     public void TrackedTaskReachesServerWithScreenshots()
